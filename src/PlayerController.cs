@@ -239,6 +239,7 @@ public class PlayerController : MonoBehaviour {
             bmc.amountBranches += branches;
 
             branches = 0;
+            PlayerPrefs.SetInt("Branches", branches);
             bmc.SetNewState();
         }
         else if(other.CompareTag("Hole"))
