@@ -36,6 +36,8 @@ public class GameTests : IDisposable
         for (int i = 0; i < 90 && !scanner.isConnected; i++)
             Engine.Frame();
         Environment.SetEnvironmentVariable("WEBCAM", null);
+        File.Delete(frame);
+        Assert.True(scanner.isConnected);
         Assert.Equal("127.0.0.1", scanner.LastResult);
         Assert.Equal(2, Engine.scene.Count(o => o.name == "Player"));
         Engine.Frame();
