@@ -63,7 +63,7 @@ public static class Network
         var copy = new GameObject(prefab.name) { tag = prefab.tag };
         var copies = prefab.components.ToDictionary(c => (object)c, c => (object)c.Copy());
         copies[prefab] = copy;
-        copy.components = copies.Values.OfType<Component>().ToList();
+        copy.components = prefab.components.Select(c => (Component)copies[c]).ToList();
         foreach (var component in copy.components)
             for (var type = component.GetType(); type != typeof(object); type = type.BaseType)
                 foreach (var field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
