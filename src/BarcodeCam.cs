@@ -41,10 +41,6 @@ public class BarcodeCam : MonoBehaviour
         if (camTexture != null)
         {
             camTexture.Play();
-            // Decode reads c using W and H, so they must describe the same frame size as the pixel
-            // array.
-            W = camTexture.width;
-            H = camTexture.height;
         }
     }
 
@@ -89,6 +85,10 @@ public class BarcodeCam : MonoBehaviour
         // only about every 200 ms.
         if (c == null)
         {
+            // Decode reads c using W and H, so they must describe the same frame size as the pixel
+            // array; until the camera delivers its first frame, that is a placeholder's.
+            W = camTexture.width;
+            H = camTexture.height;
             c = camTexture.GetPixels32();
         }
         string txtForEncoding = LastResult;
@@ -118,6 +118,13 @@ public class BarcodeCam : MonoBehaviour
             // isQuit, set on application quit, is the only way out of this loop.
             if (isQuit)
                 break;
+
+            // Wait for Update to capture the next frame.
+            if (c == null)
+            {
+                Thread.Sleep(10);
+                continue;
+            }
 
             // Exceptions are swallowed; a throwing attempt skips the sleep and the reset of c, and
             // the next attempt starts at once.

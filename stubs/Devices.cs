@@ -77,12 +77,28 @@ public class Texture2D : Texture
     public void Apply() { }
 }
 
-/// <summary>The camera device: the frame in the PPM file named by WEBCAM, else a blank 640x480 one.</summary>
+/// <summary>The camera device: from Play a blank 16x16 placeholder, as Unity's, until its first frame
+/// arrives on the next engine frame: the frame in the PPM file named by WEBCAM, else a blank 640x480 one.</summary>
 public class WebCamTexture : Texture
 {
+    static readonly List<WebCamTexture> starting = new List<WebCamTexture>();
     public int requestedWidth, requestedHeight;
 
     public void Play()
+    {
+        width = height = 16;
+        pixels = new Color32[width * height];
+        starting.Add(this);
+    }
+
+    /// <summary>The first frame of each camera played since the last engine frame.</summary>
+    internal static void Arrive()
+    {
+        starting.ForEach(camera => camera.Read());
+        starting.Clear();
+    }
+
+    void Read()
     {
         string path = Environment.GetEnvironmentVariable("WEBCAM");
         byte[] data = path == null ? new byte[0] : File.ReadAllBytes(path);

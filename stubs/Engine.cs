@@ -118,6 +118,7 @@ public static class Engine
     public static void Frame()
     {
         Network.Accept();
+        WebCamTexture.Arrive();
         var objects = scene.ToList();
         foreach (var component in Live(objects).Where(c => !c.started))
         {
