@@ -11,17 +11,16 @@ public class TimeController : MonoBehaviour {
     {
         // The clock runs at 180 times real time, so a game day of 86400 s lasts 480 real seconds.
         actualTime += (Time.deltaTime * 180f);
+        // Wraps after 24 hours so the display restarts at 00:00.
+        if (actualTime > 86400)
+            actualTime -= 86400;
         float minutes = Mathf.FloorToInt(actualTime / 60), hours = Mathf.FloorToInt(minutes / 60);
         minutes = Mathf.FloorToInt(minutes % 60);
 
         GetComponent<Text>().text = (hours < 10 ? "0": string.Empty) + hours.ToString() + ":" + (minutes < 10 ? "0" : string.Empty) + minutes.ToString();
         
 
-        // 0.5 degrees per real second is 240 degrees per game day.
-        sun.transform.Rotate(0, 0.5f * Time.deltaTime, 0);
-
-        // Wraps after 24 hours so the display restarts at 00:00.
-        if (actualTime > 86400)
-            actualTime -= 86400;
+        // 0.75 degrees per real second is one turn per game day.
+        sun.transform.Rotate(0, 0.75f * Time.deltaTime, 0);
     }
 }
