@@ -31,9 +31,6 @@ public class PlayerController : MonoBehaviour {
 
     // Use this for initialization
     void Start () {
-        NetworkView microphone = GetComponent<NetworkView>();
-
-
         SetAnimationsFalse();
 
         timeBeforeChangingErrorFactorDirectionReset = timeBeforeChangingErrorFactorDirection;

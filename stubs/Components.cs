@@ -43,8 +43,6 @@ namespace UnityEngine
     }
 
     public class Collider2D : Component { }
-
-    public class NetworkView : Component { }
 }
 
 namespace UnityEngine.UI
