@@ -53,7 +53,7 @@ public class PlayerController : MonoBehaviour {
         // and there is no movement.
         if (Input.touchCount > 0 && (Input.GetTouch(0).phase == TouchPhase.Began || Input.GetTouch(0).phase == TouchPhase.Moved || Input.GetTouch(0).phase == TouchPhase.Stationary))
         {
-            posMouse = Camera.main.ScreenToWorldPoint((Vector3)Input.GetTouch(0).position);
+            posMouse = Camera.main.ScreenToWorldPoint(Input.GetTouch(0).position);
 
             // e.g. factor 2 and hidratation 40 gives an error of 1.2 units. The same sign goes on
             // x and y, so the target shifts diagonally.
