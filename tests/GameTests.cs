@@ -8,7 +8,7 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>The jobs through the start's builders; each test starts from a cleared scene and quits.</summary>
+/// <summary>The game through the start's builders; each test starts from a cleared scene and quits.</summary>
 public class GameTests : IDisposable
 {
     public GameTests() => Engine.Clear();
